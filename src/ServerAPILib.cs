@@ -992,7 +992,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlNode.AppendChild(clXmlElement);
 
-            if (EditType.all == sEditType)
+            if (EditType.updatemeta == sEditType)
             {
                 clXmlElement = clXmlDocument.CreateElement("name");
 

@@ -1,0 +1,4 @@
+namespace Com.Zenvalor.Phoebe.PhoebeGlobal
+{
+    public enum WATERMARKTYPE { WATERMARK_TEXT, WATERMARK_IMAGE };
+}
