@@ -262,8 +262,11 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
                     // EXIF is read from the decoded source, not from the thumbnails. Re-encoding
                     // through GDI+ does not copy these property items to the output files.
+                    // libgdiplus keeps no property items for an image read from a stream, so the
+                    // source file is read again by name for them.
                     if(exif !=null)
-                        exif =GetExif(sourceImage);
+                        using (Image exifImage = Image.FromFile(sourceImagePath))
+                            exif =GetExif(exifImage);
                     #endregion
 
                 }

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Com.Zenvalor.Phoebe.NetLink;
 
 namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
@@ -43,12 +45,19 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
         }
 
         /// <summary>
-        /// The form parts as name and value, from the "Content-Disposition" heads in GBK.
+        /// The text parts by name, and the file parts' names, from their GBK form heads.
         /// </summary>
-        public static string[] Parts(RequestData requestData)
+        public static Dictionary<string, string> Parts(RequestData requestData)
         {
             return requestData.RequestDataTexts
-                .Select(t => Encoding.GetEncoding("gbk").GetString(t).Replace("Content-Disposition: form-data; name=\"", "").Replace("\"\r\n\r\n", "="))
+                .Select(t => Regex.Match(Encoding.GetEncoding("gbk").GetString(t), "name=\"(.*?)\"\r\n\r\n(.*)", RegexOptions.Singleline))
+                .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
+        }
+
+        public static string[] FileParts(RequestData requestData)
+        {
+            return requestData.RequestDataFiles
+                .Select(f => Regex.Match(Encoding.GetEncoding("gbk").GetString(f.ContentInfo), "name=\"(.*?)\"").Groups[1].Value)
                 .ToArray();
         }
     }
