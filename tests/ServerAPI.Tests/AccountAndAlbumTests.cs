@@ -11,9 +11,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
     {
         private static XmlElement Album(RequestData request)
         {
-            XmlDocument document = new XmlDocument();
-            document.LoadXml(Answers.Body(request));
-            return (XmlElement)document.GetElementsByTagName("album")[0];
+            return (XmlElement)Answers.Document(request).GetElementsByTagName("album")[0];
         }
 
         [Fact]
@@ -22,8 +20,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             RequestData login = ServerAPILib.EncodeLogin(Guid.NewGuid(), null, "alice", "pa<ss");
             Assert.Equal("POST", login.httpHead.HTTPMethod);
             Assert.Equal("photo.example/papi/clientlogin", login.httpHead.HTTPHost);
-            XmlDocument document = new XmlDocument();
-            document.LoadXml(Answers.Body(login));
+            XmlDocument document = Answers.Document(login);
             Assert.Equal("alice", document.SelectSingleNode("/zenvalor/login/user").InnerText);
             Assert.Equal("pa<ss", document.SelectSingleNode("/zenvalor/login/password").InnerText);
 

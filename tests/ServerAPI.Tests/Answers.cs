@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Com.Zenvalor.Phoebe.NetLink;
 
 namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
@@ -42,6 +43,13 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
         public static string Body(RequestData requestData)
         {
             return Encoding.UTF8.GetString(requestData.RequestDataTexts.Single());
+        }
+
+        public static XmlDocument Document(RequestData requestData)
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(Body(requestData));
+            return document;
         }
 
         /// <summary>

@@ -76,8 +76,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             Assert.Equal("token=\"tk\"", own.httpHead.HTTPAuthorization);
             RequestData other = ServerAPILib.EncodeGetOtherPrivateAlbumPhotoIndexUrl(Guid.NewGuid(), null, 8812, "bob", "pw", "cap-1");
             Assert.Equal("photo.example/papi/user/bob/othalbumindex/8812", other.httpHead.HTTPHost);
-            XmlDocument document = new XmlDocument();
-            document.LoadXml(Answers.Body(other));
+            XmlDocument document = Answers.Document(other);
             Assert.Equal("8812", document.GetElementsByTagName("id")[0].InnerText);
             Assert.Equal("pw", document.GetElementsByTagName("password")[0].InnerText);
             Assert.Equal("cap-1", document.GetElementsByTagName("capchakey")[0].InnerText);

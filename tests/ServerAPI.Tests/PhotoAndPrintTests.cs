@@ -12,13 +12,6 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
 {
     public class PhotoAndPrintTests
     {
-        private static XmlDocument Xml(RequestData request)
-        {
-            XmlDocument document = new XmlDocument();
-            document.LoadXml(Answers.Body(request));
-            return document;
-        }
-
         private static string Node(XmlDocument document, string path)
         {
             return document.SelectSingleNode(path).InnerText;
@@ -36,12 +29,12 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             Assert.Equal("POST", custom.httpHead.HTTPMethod);
             Assert.Equal("photo.example/papi/user/alice/albumid/8812/seq", custom.httpHead.HTTPHost);
             Assert.Equal("token=\"tk\"", custom.httpHead.HTTPAuthorization);
-            Assert.Equal("4", Node(Xml(custom), "//photo/seqtype"));
-            Assert.Equal("13;11;12", Node(Xml(custom), "//photo/customseqtype"));
+            Assert.Equal("4", Node(Answers.Document(custom), "//photo/seqtype"));
+            Assert.Equal("13;11;12", Node(Answers.Document(custom), "//photo/customseqtype"));
 
             RequestData byDesc = ServerAPILib.EncodeModifyPhotosSeq(Guid.NewGuid(), null, 8812, PhotoSeqType.descAsc, new List<long> { 13, 11 }, "alice", "tk");
-            Assert.Equal("3", Node(Xml(byDesc), "//photo/seqtype"));
-            Assert.Equal("", Node(Xml(byDesc), "//photo/customseqtype"));
+            Assert.Equal("3", Node(Answers.Document(byDesc), "//photo/seqtype"));
+            Assert.Equal("", Node(Answers.Document(byDesc), "//photo/customseqtype"));
 
             Assert.Equal(ServerAPIStatus.Success, ServerAPILib.DecodeModifyPhotosSeq(Answers.Xml("<code>1</code>")));
             Assert.Equal(ServerAPIStatus.Failed, ServerAPILib.DecodeModifyPhotosSeq(Answers.Xml("<code>0</code>")));
@@ -52,7 +45,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
         {
             RequestData request = ServerAPILib.EncodeModifyPhotosDesc(Guid.NewGuid(), null, 8812, new List<string> { "11", "12" }, "Sunset <at> 西湖", "alice", "tk");
             Assert.Equal("photo.example/papi/user/alice/albumid/8812/update", request.httpHead.HTTPHost);
-            XmlDocument document = Xml(request);
+            XmlDocument document = Answers.Document(request);
             Assert.Equal("11,12", Node(document, "//photo/id"));
             Assert.IsType<XmlCDataSection>(document.SelectSingleNode("//photo/desc").FirstChild);
             Assert.Equal("Sunset <at> 西湖", Node(document, "//photo/desc"));
@@ -67,7 +60,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
         {
             RequestData delete = ServerAPILib.EncodeDeletePhoto(Guid.NewGuid(), null, 8812, "11,12", "alice", "tk");
             Assert.Equal("photo.example/papi/user/alice/albumid/8812/delete", delete.httpHead.HTTPHost);
-            Assert.Equal("11,12", Node(Xml(delete), "//photos/photo/id"));
+            Assert.Equal("11,12", Node(Answers.Document(delete), "//photos/photo/id"));
             DeletePhotosResult deleted = ServerAPILib.DecodeDeletePhoto(Answers.Xml("<code>1</code><photojs>8812.js</photojs>"));
             Assert.Equal(ServerAPIStatus.Success, deleted.Status);
             Assert.Equal("8812.js", deleted.PhotoJsURL);
@@ -76,9 +69,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             RequestData move = ServerAPILib.EncodeMovePhoto(Guid.NewGuid(), null, 8812, 8813, "11,12", "alice", "tk");
             Assert.Equal("POST", move.httpHead.HTTPMethod);
             Assert.Equal("photo.example/papi/user/alice/movephoto", move.httpHead.HTTPHost);
-            Assert.Equal("8812", Node(Xml(move), "//albums/album/srcalbumid"));
-            Assert.Equal("8813", Node(Xml(move), "//albums/album/destalbumid"));
-            Assert.Equal("11,12", Node(Xml(move), "//photos/photo/id"));
+            Assert.Equal("8812", Node(Answers.Document(move), "//albums/album/srcalbumid"));
+            Assert.Equal("8813", Node(Answers.Document(move), "//albums/album/destalbumid"));
+            Assert.Equal("11,12", Node(Answers.Document(move), "//photos/photo/id"));
             MovePhotosResult moved = ServerAPILib.DecodeMovePhoto(Answers.Xml(
                 "<code>1</code><srcphotojs>8812.js</srcphotojs><desphotojs>8813.js</desphotojs><srcalbum>Trip</srcalbum><desalbum>Home</desalbum>"));
             Assert.Equal(ServerAPIStatus.Success, moved.Status);
@@ -90,7 +83,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
 
             RequestData copy = ServerAPILib.EncodeCopyPhoto(Guid.NewGuid(), null, 8812, 8813, "11", "alice", "tk");
             Assert.Equal("photo.example/papi/user/alice/copyphoto", copy.httpHead.HTTPHost);
-            Assert.Equal("8813", Node(Xml(copy), "//albums/album/destalbumid"));
+            Assert.Equal("8813", Node(Answers.Document(copy), "//albums/album/destalbumid"));
             CopyPhotosResult copied = ServerAPILib.DecodeCopyPhoto(Answers.Xml("<code>1</code><photojs>8813.js</photojs><srcalbum>Trip</srcalbum><desalbum>Home</desalbum>"));
             Assert.Equal(ServerAPIStatus.Success, copied.Status);
             Assert.Equal("8813.js", copied.PhotoJsURL);
