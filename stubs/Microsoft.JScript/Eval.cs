@@ -1,5 +1,4 @@
 // Stand-in for JScript.NET's Microsoft.JScript.Eval: runs the script on the engine's Jint engine.
-using Acornima;
 using Acornima.Ast;
 using Jint;
 using Jint.Native;
@@ -15,9 +14,9 @@ namespace Microsoft.JScript
         /// </summary>
         public static object JScriptEvaluate(object source, VsaEngine engine)
         {
-            string script = (string)source;
-            JsValue value = engine.Engine.Evaluate(script);
-            Script program = new Parser().ParseScript(script);
+            Prepared<Script> prepared = Engine.PrepareScript((string)source);
+            JsValue value = engine.Engine.Evaluate(prepared);
+            Script program = prepared.Program;
             if (program.Body.Count > 0 && program.Body[program.Body.Count - 1] is VariableDeclaration declaration)
             {
                 value = engine.Engine.GetValue(((Identifier)declaration.Declarations[declaration.Declarations.Count - 1].Id).Name);
