@@ -41,13 +41,17 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
         }
 
 
-        private static int ReadAllBytesFromStream(Stream stream, byte[] buffer)
+        private static int ReadAllBytesFromStream(Stream stream, ref byte[] buffer)
         {
             // Use this method is used to read all bytes from a stream.
             int offset = 0;
             int totalCount = 0;
             while (true)
             {
+                if (offset + 100 > buffer.Length)
+                {
+                    Array.Resize(ref buffer, buffer.Length * 2);
+                }
                 int bytesRead = stream.Read(buffer, offset, 100);
                 if (bytesRead == 0)
                 {
@@ -882,17 +886,17 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlElement = clXmlDocument.CreateElement("name");
 
-            string result1 = "<![CDATA[" + sAlbumName + "]]>";
+            string result1 = ("<![CDATA[" + sAlbumName).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
 
-            clXmlElement.AppendChild(clXmlDocument.CreateTextNode(result1));
+            clXmlElement.InnerXml = result1;
 
             clXmlNode.AppendChild(clXmlElement);
 
             clXmlElement = clXmlDocument.CreateElement("desc");
 
-            string result2 = "<![CDATA[" + sAlbumDesc + "]]>";
+            string result2 = ("<![CDATA[" + sAlbumDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
 
-            clXmlElement.AppendChild(clXmlDocument.CreateTextNode(result2));
+            clXmlElement.InnerXml = result2;
 
             clXmlNode.AppendChild(clXmlElement);
 
@@ -996,17 +1000,17 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("name");
 
-                string result = "<![CDATA[" + sAlbumName + "]]>";
+                string result = ("<![CDATA[" + sAlbumName).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
 
-                clXmlElement.AppendChild(clXmlDocument.CreateTextNode(result));
+                clXmlElement.InnerXml = result;
 
                 clXmlNode.AppendChild(clXmlElement);
 
                 clXmlElement = clXmlDocument.CreateElement("desc");
 
-                string result1 = "<![CDATA[" + sAlbumDesc + "]]>";
+                string result1 = ("<![CDATA[" + sAlbumDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
 
-                clXmlElement.AppendChild(clXmlDocument.CreateTextNode(result1));
+                clXmlElement.InnerXml = result1;
 
                 clXmlNode.AppendChild(clXmlElement);
 
@@ -1049,9 +1053,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("name");
 
-                string result = "<![CDATA[" + sAlbumName + "]]>";
+                string result = ("<![CDATA[" + sAlbumName).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
 
-                clXmlElement.AppendChild(clXmlDocument.CreateTextNode(result));
+                clXmlElement.InnerXml = result;
 
                 clXmlNode.AppendChild(clXmlElement);
             }
@@ -1059,9 +1063,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("desc");
 
-                string result = "<![CDATA[" + sAlbumDesc + "]]>";
+                string result = ("<![CDATA[" + sAlbumDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
 
-                clXmlElement.AppendChild(clXmlDocument.CreateTextNode(result));
+                clXmlElement.InnerXml = result;
 
                 clXmlNode.AppendChild(clXmlElement);
             }
@@ -1250,9 +1254,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlElement = clXmlDocument.CreateElement("desc");
 
-            string result = "<![CDATA[" + sPhotoDesc + "]]>";
+            string result = ("<![CDATA[" + sPhotoDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
 
-            clXmlElement.AppendChild(clXmlDocument.CreateTextNode(result));
+            clXmlElement.InnerXml = result;
 
             clXmlNode.AppendChild(clXmlElement);
 
@@ -1564,7 +1568,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     gzipStream = new GZipStream(ms, CompressionMode.Decompress);
                     // 解压缩后的XML数据应该一般都比较小
                     byte[] bytes = new byte[102400];
-                    int byteLeng = ReadAllBytesFromStream(gzipStream, bytes);
+                    int byteLeng = ReadAllBytesFromStream(gzipStream, ref bytes);
 
                     temBuffer = new byte[byteLeng];
                     Array.Copy(bytes, temBuffer, byteLeng);
@@ -2311,7 +2315,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     gzipStream = new GZipStream(ms, CompressionMode.Decompress);
                     // 解压缩后的XML数据应该一般都比较小
                     byte[] bytes = new byte[102400];
-                    int byteLeng = ReadAllBytesFromStream(gzipStream, bytes);
+                    int byteLeng = ReadAllBytesFromStream(gzipStream, ref bytes);
 
                     byte[] temBuffer = new byte[byteLeng];
                     Array.Copy(bytes, temBuffer, byteLeng);
@@ -2546,7 +2550,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 return albumUrlResult;
             }
             ServerAPIStatus output = GetGlobalError(xmlDocument);
-            if (output != ServerAPIStatus.Null)
+            if (output != ServerAPIStatus.Null && output != ServerAPIStatus.HostNameNotFound)
             {
                 albumUrlResult.Status = output;
                 return albumUrlResult;
@@ -2773,7 +2777,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     gzipStream = new GZipStream(ms, CompressionMode.Decompress);
                     // 解压缩后的XML数据应该一般都比较小
                     byte[] bytes = new byte[1048576];
-                    int byteLeng = ReadAllBytesFromStream(gzipStream, bytes);
+                    int byteLeng = ReadAllBytesFromStream(gzipStream, ref bytes);
 
                     byte[] temBuffer = new byte[byteLeng];
                     Array.Copy(bytes, temBuffer, byteLeng);
@@ -3052,7 +3056,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     gzipStream = new GZipStream(ms, CompressionMode.Decompress);
                     // 解压缩后的XML数据应该一般都比较小
                     byte[] bytes = new byte[1048576];
-                    int byteLeng = ReadAllBytesFromStream(gzipStream, bytes);
+                    int byteLeng = ReadAllBytesFromStream(gzipStream, ref bytes);
 
                     byte[] temBuffer = new byte[byteLeng];
                     Array.Copy(bytes, temBuffer, byteLeng);
@@ -3291,7 +3295,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     gzipStream = new GZipStream(ms, CompressionMode.Decompress);
                     // 解压缩后的XML数据应该一般都比较小
                     byte[] bytes = new byte[1048576];
-                    int byteLeng = ReadAllBytesFromStream(gzipStream, bytes);
+                    int byteLeng = ReadAllBytesFromStream(gzipStream, ref bytes);
                     byte[] temBuffer = new byte[byteLeng];
                     Array.Copy(bytes, temBuffer, byteLeng);
                     temp = Encoding.GetEncoding("GB18030").GetString(temBuffer);
@@ -3344,11 +3348,11 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                         }
                         if (albumSeqType == AlbumSeqType.albumNameDesc)
                         {
-                            ServerAPILib.SortIdByStringValue(albumIdList, compareValueList, true);
+                            ServerAPILib.SortIdByStringValue(albumIdList, compareValueList, false);
                         }
                         else
                         {
-                            ServerAPILib.SortIdByStringValue(albumIdList, compareValueList, false);
+                            ServerAPILib.SortIdByStringValue(albumIdList, compareValueList, true);
                         }
                     }
                     else
@@ -3364,7 +3368,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.Ut);
                             }
-                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, true);
+                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, false);
                         }
                         else if (albumSeqType == AlbumSeqType.lastModifyTimeAsc)
                         {
@@ -3372,7 +3376,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.Ut);
                             }
-                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, false);
+                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, true);
                         }
                         if (albumSeqType == AlbumSeqType.photoNumDesc)
                         {
@@ -3380,7 +3384,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.Count);
                             }
-                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, true);
+                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, false);
                         }
                         else if (albumSeqType == AlbumSeqType.photoNumAsc)
                         {
@@ -3388,7 +3392,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.Count);
                             }
-                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, false);
+                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, true);
                         }
                         if (albumSeqType == AlbumSeqType.createTimeDesc)
                         {
@@ -3396,7 +3400,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.T);
                             }
-                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, true);
+                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, false);
                         }
                         else if (albumSeqType == AlbumSeqType.createTimeAsc)
                         {
@@ -3404,7 +3408,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.T);
                             }
-                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, false);
+                            ServerAPILib.SortIdByLongValue(albumIdList, compareValueList, true);
                         }
                     }
                     albumListResult.Sort = null;
@@ -3479,7 +3483,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     gzipStream = new GZipStream(ms, CompressionMode.Decompress);
                     // 解压缩后的XML数据应该一般都比较小
                     byte[] bytes = new byte[1048576];
-                    int byteLeng = ReadAllBytesFromStream(gzipStream, bytes);
+                    int byteLeng = ReadAllBytesFromStream(gzipStream, ref bytes);
                     byte[] temBuffer = new byte[byteLeng];
                     Array.Copy(bytes, temBuffer, byteLeng);
                     temp = Encoding.GetEncoding("GB18030").GetString(temBuffer);
@@ -3550,7 +3554,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.T);
                             }
-                            ServerAPILib.SortIdByLongValue(photoIdList, compareValueList, true);
+                            ServerAPILib.SortIdByLongValue(photoIdList, compareValueList, false);
                         }
                         else if (photoSeqType == PhotoSeqType.uploadTimeAsc)
                         {
@@ -3558,7 +3562,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             {
                                 compareValueList.Add(temInfo.T);
                             }
-                            ServerAPILib.SortIdByLongValue(photoIdList, compareValueList, false);
+                            ServerAPILib.SortIdByLongValue(photoIdList, compareValueList, true);
                         }
                     }
                     photoListResult.Sort = null;

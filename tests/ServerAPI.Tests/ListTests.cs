@@ -56,16 +56,20 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             Assert.Equal("p", home.Purl);
             Assert.Equal("img3.ph.img.example/photo/c3.jpg", list.AlbumInfos[2].Curl);
 
-            Assert.Equal("3;1;2;", ServerAPILib.DecodeGetAlbumsList(Script(AlbumsJs), AlbumSeqType.photoNumDesc).Sort);
-            Assert.Equal("2;3;1;", ServerAPILib.DecodeGetAlbumsList(Script(AlbumsJs), AlbumSeqType.createTimeAsc).Sort);
-            Assert.Equal("2;3;1;", ServerAPILib.DecodeGetAlbumsList(Script(AlbumsJs), AlbumSeqType.albumNameDesc).Sort);
-            Assert.Equal("1;3;2;", ServerAPILib.DecodeGetAlbumsList(Answers.Gzipped(Script(AlbumsJs)), AlbumSeqType.albumNameAsc).Sort);
+            Assert.Equal("2;1;3;", ServerAPILib.DecodeGetAlbumsList(Script(AlbumsJs), AlbumSeqType.photoNumDesc).Sort);
+            Assert.Equal("1;3;2;", ServerAPILib.DecodeGetAlbumsList(Script(AlbumsJs), AlbumSeqType.createTimeAsc).Sort);
+            Assert.Equal("1;2;3;", ServerAPILib.DecodeGetAlbumsList(Script(AlbumsJs), AlbumSeqType.lastModifyTimeDesc).Sort);
+            Assert.Equal("1;3;2;", ServerAPILib.DecodeGetAlbumsList(Script(AlbumsJs), AlbumSeqType.albumNameDesc).Sort);
+            Assert.Equal("2;3;1;", ServerAPILib.DecodeGetAlbumsList(Answers.Gzipped(Script(AlbumsJs)), AlbumSeqType.albumNameAsc).Sort);
 
             GetAlbumsListResult sortOnly = ServerAPILib.DecodeGetAlbumsList(Script("var g_a$s=\"3;1;\";"), AlbumSeqType.customed);
             Assert.Equal(ServerAPIStatus.Success, sortOnly.decodeJsStatus);
             Assert.Equal("3;1;", sortOnly.Sort);
             Assert.Null(sortOnly.AlbumInfos);
             Assert.Equal(ServerAPIStatus.Failed, ServerAPILib.DecodeGetAlbumsList(Script("<html>gone</html>"), AlbumSeqType.customed).decodeJsStatus);
+            GetAlbumsListResult computed = ServerAPILib.DecodeGetAlbumsList(Script("var g_a$s=[\"2\",\"1\"].join(\";\");"), AlbumSeqType.customed);
+            Assert.Equal(ServerAPIStatus.Failed, computed.decodeJsStatus);
+            Assert.Null(computed.Sort);
         }
 
         [Fact]
@@ -102,7 +106,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             Assert.Equal("img4.bimg.img.example/photo/o12.jpg", list.PhotoInfos[1].Ourl);
 
             Assert.Equal("13;11;12;", ServerAPILib.DecodeGetPhotosList(Script(PhotosJs), PhotoSeqType.descAsc).Sort);
-            Assert.Equal("12;11;13;", ServerAPILib.DecodeGetPhotosList(Script(PhotosJs), PhotoSeqType.uploadTimeAsc).Sort);
+            Assert.Equal("13;11;12;", ServerAPILib.DecodeGetPhotosList(Script(PhotosJs), PhotoSeqType.uploadTimeAsc).Sort);
             Assert.Equal(ServerAPIStatus.Failed, ServerAPILib.DecodeGetPhotosList(Script("var g_p$s=\"1;\";"), PhotoSeqType.uploadTimeDesc).decodeJsStatus);
         }
 
