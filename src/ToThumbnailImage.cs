@@ -188,11 +188,12 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
                         #region 生成临时缩略图
                         bool encodeFlag = true;
-                        // The source already fits inside the requested box, so the source file
+                        // The source already fits inside the requested box at the size it is to
+                        // be rendered (for entry 0 with specialSize, exactly), so the source file
                         // itself may be reused as this thumbnail. Reuse is skipped when a
                         // watermark must be drawn (non-GIF sources only), for the smallest square,
                         // and for BMP sources. Those cases always need re-encoding.
-                        if (sourImageWidth <= (encodeSizes[i]).width && sourImageheight <= (encodeSizes[i]).height)
+                        if (sourImageWidth <= (encodeSizes[i]).width && sourImageheight <= (encodeSizes[i]).height && sourImageWidth == width && sourImageheight == height)
                         {
                             if ((srcExt != ".gif" && waterMarkParam == null) || srcExt == ".gif")
                             {
@@ -224,7 +225,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                         if (encodeFlag == true)
                         {
                             int pos1 = sourceImagePath.LastIndexOf("\\") + 1;
-                            int pos2 = sourceImagePath.LastIndexOf(".") - pos1;
+                            int pos2 = (sourceImagePath.LastIndexOf(".") < pos1 ? sourceImagePath.Length : sourceImagePath.LastIndexOf(".")) - pos1;
                             String imageName = sourceImagePath.Substring(pos1, pos2);
                             // The output name is the GUID plus the requested width and height,
                             // with no extension. For example, a GUID with 750 and 750 gives
@@ -363,7 +364,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 }
                 // The watermark is drawn after cropping so that it is positioned against the final
                 // 75x75 size, not the pre-crop size.
-                if (mimeType != "image/gif" && waterMarkParam != null)
+                if (GetImageFormat(image) != "image/gif" && waterMarkParam != null)
                 {
                     if (waterMarkParam.WatermarkType == WATERMARKTYPE.WATERMARK_TEXT)
                     {
@@ -502,8 +503,8 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
         public static String GetValueOfType2(byte[] b)
         {
             // The last byte is dropped as the NUL terminator that ends EXIF ASCII values. An empty
-            // array makes Substring throw.
-            return System.Text.Encoding.ASCII.GetString(b).Substring(0, b.Length - 1).Trim();
+            // array gives "".
+            return System.Text.Encoding.ASCII.GetString(b).Substring(0, Math.Max(b.Length - 1, 0)).Trim();
         }
         private static String GetValueOfType3(byte[] b)
         {

@@ -79,6 +79,13 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             Assert.Equal(new[] { "of", "mf", "sf", "tf", "qf" }, Answers.FileParts(sized));
             Assert.Equal(new[] { new Size(500, 300), new Size(750, 600), new Size(240, 192), new Size(130, 104), new Size(75, 75) }, Sizes(sized));
             Assert.Equal(Pictures.Md5(sized.RequestDataFiles[0].FileName), Answers.Parts(sized)["ofmd5"]);
+
+            RequestData larger = Upload(photo);
+            larger.Width = 1200;
+            larger.Height = 900;
+            larger.SendOf = true;
+            Assert.True(ServerAPILib.EncodeUploadPhoto(larger, "alice", "tk", false, false, null));
+            Assert.Equal(new Size(1200, 900), Sizes(larger)[0]);
             Assert.Empty(_errors);
         }
 
