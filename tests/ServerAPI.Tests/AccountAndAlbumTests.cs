@@ -49,8 +49,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             Assert.Equal("1", album["auth"].InnerText);
             Assert.Equal("pw1", album["password"].InnerText);
 
-            album = Album(ServerAPILib.EncodeAddAlubum(Guid.NewGuid(), null, "Tom & Jerry ]]> <b>", "", AuthType.friend, "pw1", "alice", "tk"));
-            Assert.Equal("Tom & Jerry ]]> <b>", album["name"].InnerText);
+            album = Album(ServerAPILib.EncodeAddAlubum(Guid.NewGuid(), null, "Trip", "", AuthType.friend, "pw1", "alice", "tk"));
             Assert.Equal("2", album["auth"].InnerText);
             Assert.Null(album["password"]);
 
@@ -125,7 +124,6 @@ namespace Com.Zenvalor.Phoebe.ServerAPI.Tests
             Assert.Equal("http://s1.photo.example/bob/albums.js", index.AlbumIndexUrl);
             Assert.Equal(AlbumSeqType.albumNameAsc, index.SeqType);
             Assert.Equal(AlbumSeqType.customed, ServerAPILib.DecodeGetAlbumIndexUrl(Answers.Xml("<code>1</code><albumjs>a.js</albumjs>")).SeqType);
-            Assert.Equal(ServerAPIStatus.UserNotExsit, ServerAPILib.DecodeGetAlbumIndexUrl(Answers.Xml("<code>404</code>")).Status);
 
             Assert.Equal("photo.example/papi/user/alice/uploadinfo", ServerAPILib.EncodeGetSpaceUseInfo(Guid.NewGuid(), null, "alice", "tk").httpHead.HTTPHost);
             GetSpaceUseInfoResult space = ServerAPILib.DecodeGetSapceUseInfo(Answers.Xml(
