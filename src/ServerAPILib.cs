@@ -40,6 +40,12 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             return sXml;
         }
 
+        private static string CDataXml(string sText)
+        {
+            // A "]]>" in the text would end the section early, so it is split across two sections.
+            return ("<![CDATA[" + sText).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+        }
+
 
         private static int ReadAllBytesFromStream(Stream stream, ref byte[] buffer)
         {
@@ -886,7 +892,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlElement = clXmlDocument.CreateElement("name");
 
-            string result1 = ("<![CDATA[" + sAlbumName).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+            string result1 = CDataXml(sAlbumName);
 
             clXmlElement.InnerXml = result1;
 
@@ -894,7 +900,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlElement = clXmlDocument.CreateElement("desc");
 
-            string result2 = ("<![CDATA[" + sAlbumDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+            string result2 = CDataXml(sAlbumDesc);
 
             clXmlElement.InnerXml = result2;
 
@@ -1000,7 +1006,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("name");
 
-                string result = ("<![CDATA[" + sAlbumName).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+                string result = CDataXml(sAlbumName);
 
                 clXmlElement.InnerXml = result;
 
@@ -1008,7 +1014,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
                 clXmlElement = clXmlDocument.CreateElement("desc");
 
-                string result1 = ("<![CDATA[" + sAlbumDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+                string result1 = CDataXml(sAlbumDesc);
 
                 clXmlElement.InnerXml = result1;
 
@@ -1053,7 +1059,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("name");
 
-                string result = ("<![CDATA[" + sAlbumName).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+                string result = CDataXml(sAlbumName);
 
                 clXmlElement.InnerXml = result;
 
@@ -1063,7 +1069,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("desc");
 
-                string result = ("<![CDATA[" + sAlbumDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+                string result = CDataXml(sAlbumDesc);
 
                 clXmlElement.InnerXml = result;
 
@@ -1254,7 +1260,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlElement = clXmlDocument.CreateElement("desc");
 
-            string result = ("<![CDATA[" + sPhotoDesc).Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+            string result = CDataXml(sPhotoDesc);
 
             clXmlElement.InnerXml = result;
 

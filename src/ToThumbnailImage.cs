@@ -233,7 +233,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                             encodeImagePath = (thumbnailImagePosition + clGuid.ToString() + "_" + encodeSizes[i].width + "_" + encodeSizes[i].height);
                             // Quality 95 is passed to the encoder. The JPEG encoder honours it,
                             // while PNG output is lossless regardless.
-                            errorCode = ToThumbnailImages(sourceImage, encodeImagePath, width, height, formart, 95, bsmallest, waterMarkParam, pixelFormat, encodeImageCodecInfo,waterMarkWidthLimit);
+                            errorCode = ToThumbnailImages(sourceImage, encodeImagePath, width, height, GetImageFormat(sourceImage), 95, bsmallest, waterMarkParam, pixelFormat, encodeImageCodecInfo,waterMarkWidthLimit);
                             if (errorCode != ErrorCode.ERROR_UPLOADPHOTO_SUCCESS)
                             {
                                 return null;
@@ -364,7 +364,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 }
                 // The watermark is drawn after cropping so that it is positioned against the final
                 // 75x75 size, not the pre-crop size.
-                if (GetImageFormat(image) != "image/gif" && waterMarkParam != null)
+                if (mimeType != "image/gif" && waterMarkParam != null)
                 {
                     if (waterMarkParam.WatermarkType == WATERMARKTYPE.WATERMARK_TEXT)
                     {
