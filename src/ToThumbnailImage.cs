@@ -50,7 +50,6 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             sourImageheight = 0;
             mPhotoWidth = 0;
             mPhotoHeight = 0;
-            srcExt = null;
             FileStream sourceFileStream = null;
             String encodeImagePath  = null;
             String[] encodeImagePaths = null;
@@ -224,9 +223,6 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                         }
                         if (encodeFlag == true)
                         {
-                            int pos1 = sourceImagePath.LastIndexOf("\\") + 1;
-                            int pos2 = (sourceImagePath.LastIndexOf(".") < pos1 ? sourceImagePath.Length : sourceImagePath.LastIndexOf(".")) - pos1;
-                            String imageName = sourceImagePath.Substring(pos1, pos2);
                             // The output name is the GUID plus the requested width and height,
                             // with no extension. For example, a GUID with 750 and 750 gives
                             // "<guid>_750_750". The same GUID and size overwrite an earlier file.
@@ -282,7 +278,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 }
                 catch (IOException)
                 {
-                    errorCode = ErrorCode.ERROR_UPLOADPHOTO_NOTIMAGE; ;
+                    errorCode = ErrorCode.ERROR_UPLOADPHOTO_NOTIMAGE;
                     return null;//IO错误
                 }
                 catch (Exception)
