@@ -565,7 +565,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             uint num = Convert.ToUInt32((b[3] << 24) | (b[2] << 16) | (b[1] << 8) | b[0]);
             // The value is formatted with one decimal place. For example, 50/1 gives "50.0" and
             // 35/10 gives "3.5". The decimal mark follows the current culture.
-            return (((double)num / (double)den).ToString("0.0"));
+            return (((double)num / den).ToString("0.0"));
         }
 
         #endregion
@@ -631,9 +631,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 // later cropping. For example, 300x200 gives 112x75.
                 if ((standardWidth == 75 && standartHeight == 75))//按短边裁剪
                 {
-                    if ((float)width / (float)standardWidth < (float)height / (float)standartHeight)
+                    if ((float)width / standardWidth < (float)height / standartHeight)
                     {
-                        height = (int)(((float)standardWidth / (float)width) * height);
+                        height = (int)(((float)standardWidth / width) * height);
                         // Scaling a very long and thin image can truncate a side to 0. It is kept
                         // at 1 pixel, because Bitmap rejects a zero size.
                         if (height == 0)
@@ -643,7 +643,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     }
                     else
                     {
-                        width = (int)(((float)standartHeight / (float)height) * width);
+                        width = (int)(((float)standartHeight / height) * width);
                         if (width == 0)
                             width = 1;
                         height = standartHeight;
@@ -654,9 +654,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 {
                     // For other sizes the image is fitted inside the box, keeping its aspect
                     // ratio. For example, 1000x500 into 240x240 gives 240x120.
-                    if ((float)width / (float)standardWidth > (float)height / (float)standartHeight)
+                    if ((float)width / standardWidth > (float)height / standartHeight)
                     {
-                        height = (int)(((float)standardWidth / (float)width) * height);
+                        height = (int)(((float)standardWidth / width) * height);
                         if (height == 0)
                             height = 1;
                         width = standardWidth;
@@ -664,7 +664,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                     }
                     else
                     {
-                        width = (int)(((float)standartHeight / (float)height) * width);
+                        width = (int)(((float)standartHeight / height) * width);
                         if (width == 0)
                             width = 1;
                         height = standartHeight;
