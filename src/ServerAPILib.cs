@@ -519,13 +519,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 {
                     tempStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                     tempStreamReader = new BinaryReader(tempStream);
-                    Byte[] pic = new Byte[2];
-                    //将开始字符信息写入buffer
                     tempByte = tempStreamReader.ReadByte();
-                    pic[0] = tempByte;
                     bit = tempByte.ToString();
                     tempByte = tempStreamReader.ReadByte();
-                    pic[1] = tempByte;
                     bit += tempByte.ToString();
                     if (tempStreamReader != null)
                     {
@@ -607,13 +603,9 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
                 {
                     tempStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                     tempStreamReader = new BinaryReader(tempStream);
-                    Byte[] pic = new Byte[2];
-                    //将开始字符信息写入buffer
                     tempByte = tempStreamReader.ReadByte();
-                    pic[0] = tempByte;
                     bit = tempByte.ToString();
                     tempByte = tempStreamReader.ReadByte();
-                    pic[1] = tempByte;
                     bit += tempByte.ToString();
                     if (tempStreamReader != null)
                     {
