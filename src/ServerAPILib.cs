@@ -884,17 +884,13 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlElement = clXmlDocument.CreateElement("name");
 
-            string result1 = CDataXml(sAlbumName);
-
-            clXmlElement.InnerXml = result1;
+            clXmlElement.InnerXml = CDataXml(sAlbumName);
 
             clXmlNode.AppendChild(clXmlElement);
 
             clXmlElement = clXmlDocument.CreateElement("desc");
 
-            string result2 = CDataXml(sAlbumDesc);
-
-            clXmlElement.InnerXml = result2;
+            clXmlElement.InnerXml = CDataXml(sAlbumDesc);
 
             clXmlNode.AppendChild(clXmlElement);
 
@@ -998,17 +994,13 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("name");
 
-                string result = CDataXml(sAlbumName);
-
-                clXmlElement.InnerXml = result;
+                clXmlElement.InnerXml = CDataXml(sAlbumName);
 
                 clXmlNode.AppendChild(clXmlElement);
 
                 clXmlElement = clXmlDocument.CreateElement("desc");
 
-                string result1 = CDataXml(sAlbumDesc);
-
-                clXmlElement.InnerXml = result1;
+                clXmlElement.InnerXml = CDataXml(sAlbumDesc);
 
                 clXmlNode.AppendChild(clXmlElement);
 
@@ -1051,9 +1043,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("name");
 
-                string result = CDataXml(sAlbumName);
-
-                clXmlElement.InnerXml = result;
+                clXmlElement.InnerXml = CDataXml(sAlbumName);
 
                 clXmlNode.AppendChild(clXmlElement);
             }
@@ -1061,9 +1051,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
             {
                 clXmlElement = clXmlDocument.CreateElement("desc");
 
-                string result = CDataXml(sAlbumDesc);
-
-                clXmlElement.InnerXml = result;
+                clXmlElement.InnerXml = CDataXml(sAlbumDesc);
 
                 clXmlNode.AppendChild(clXmlElement);
             }
@@ -1252,9 +1240,7 @@ namespace Com.Zenvalor.Phoebe.ServerAPI
 
             clXmlElement = clXmlDocument.CreateElement("desc");
 
-            string result = CDataXml(sPhotoDesc);
-
-            clXmlElement.InnerXml = result;
+            clXmlElement.InnerXml = CDataXml(sPhotoDesc);
 
             clXmlNode.AppendChild(clXmlElement);
 
